@@ -7,9 +7,9 @@ namespace UninstallRobLock
     {
         static void Main(string[] args)
         {
-            // If the value is absent the default is used, and the Exists check below then decides
+            // If the key or value is absent "" is used, and the Exists check below then decides
             // whether anything is deleted.
-            String installPath = InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\EvleRia\\RobLock", "inoutPath", "").ToString();
+            String installPath = (InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\EvleRia\\RobLock", "inoutPath", "") ?? "").ToString();
             //delete files
             if (System.IO.Directory.Exists(installPath))
                 System.IO.Directory.Delete(installPath, true);
@@ -62,7 +62,7 @@ namespace UninstallRobLock
         {
             // "NoEntry" is a sentinel for a missing key or value, so an InstallDir whose data is
             // literally "NoEntry" is treated as absent.
-            String instDirve = InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "InstallDir", "NoEntry").ToString();
+            String instDirve = (InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "InstallDir", "NoEntry") ?? "NoEntry").ToString();
             if (instDirve != "NoEntry")
             {
                 String uninstall = InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "Uninstall", "NoEntry").ToString();
@@ -87,10 +87,12 @@ namespace UninstallRobLock
                     InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "exe" + i.ToString(), avaiAppExeFiles[i].ToString());
                     appi1.DeleteValue(avaiAppExeFiles[i].ToString());
                 }
+                appi1.Close();
                 RegistryKey appi = InTheHand.Win32.Registry.LocalMachine.OpenSubKey(@"Security\AppInstall\", true);
                 // Removes the whole entry, including the now empty ExecutableFiles subkey and the
                 // values just copied to the backup.
                 appi.DeleteSubKeyTree(companyAppName);
+                appi.Close();
             }
             else
             {

@@ -15,10 +15,14 @@ namespace InTheHand.Win32
             get { return new RegistryKey(Microsoft.Win32.Registry.LocalMachine); }
         }
 
-        // Returns defaultValue also where the key itself is missing.
+        // As on the device, a missing key gives null and a missing value gives defaultValue.
+        // Mono would give defaultValue for both. Callers name keys under HKEY_LOCAL_MACHINE only.
         public static object GetValue(string keyName, string valueName, object defaultValue)
         {
-            return Microsoft.Win32.Registry.GetValue(keyName, valueName, defaultValue) ?? defaultValue;
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName.Substring(keyName.IndexOf('\\') + 1)))
+            {
+                return key == null ? null : key.GetValue(valueName, defaultValue);
+            }
         }
 
         public static void SetValue(string keyName, string valueName, object value)
@@ -61,6 +65,11 @@ namespace InTheHand.Win32
         public void DeleteSubKeyTree(string subkey)
         {
             key.DeleteSubKeyTree(subkey);
+        }
+
+        public void Close()
+        {
+            key.Close();
         }
     }
 }
