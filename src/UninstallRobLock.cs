@@ -62,8 +62,8 @@ namespace UninstallRobLock
         {
             // "NoEntry" is a sentinel for a missing key or value, so an InstallDir whose data is
             // literally "NoEntry" is treated as absent.
-            String instDirve = (InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "InstallDir", "NoEntry") ?? "NoEntry").ToString();
-            if (instDirve != "NoEntry")
+            String installDir = (InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "InstallDir", "NoEntry") ?? "NoEntry").ToString();
+            if (installDir != "NoEntry")
             {
                 String uninstall = InTheHand.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Security\\AppInstall\\" + companyAppName, "Uninstall", "NoEntry").ToString();
                 // Role falls back to "0" when the value is missing, so the backup always gets a
@@ -72,27 +72,27 @@ namespace UninstallRobLock
 
                 // The backup is written before anything under AppInstall is deleted, so the
                 // original values survive if a later step throws.
-                InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "InstallDir", instDirve);
+                InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "InstallDir", installDir);
                 InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "Uninstall", uninstall);
                 InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "Role", Role);
                 // backup
-                RegistryKey appi1 = InTheHand.Win32.Registry.LocalMachine.OpenSubKey(@"Security\AppInstall\" + companyAppName + "\\ExecutableFiles\\", true);
+                RegistryKey exeFilesKey = InTheHand.Win32.Registry.LocalMachine.OpenSubKey(@"Security\AppInstall\" + companyAppName + "\\ExecutableFiles\\", true);
                 // GetValueNames returns a snapshot array, so deleting values inside the loop does
                 // not disturb the iteration.
-                String[] avaiAppExeFiles = appi1.GetValueNames();
+                String[] avaiAppExeFiles = exeFilesKey.GetValueNames();
                 for (int i = 0; i < avaiAppExeFiles.Length; i++)
                 {
                     // Only the value names are backed up, as exe0, exe1, and so on in enumeration
                     // order. The data of each value is not kept.
                     InTheHand.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\EvleRia\\UninstallBAK\\" + companyAppName, "exe" + i.ToString(), avaiAppExeFiles[i].ToString());
-                    appi1.DeleteValue(avaiAppExeFiles[i].ToString());
+                    exeFilesKey.DeleteValue(avaiAppExeFiles[i].ToString());
                 }
-                appi1.Close();
-                RegistryKey appi = InTheHand.Win32.Registry.LocalMachine.OpenSubKey(@"Security\AppInstall\", true);
+                exeFilesKey.Close();
+                RegistryKey appInstallKey = InTheHand.Win32.Registry.LocalMachine.OpenSubKey(@"Security\AppInstall\", true);
                 // Removes the whole entry, including the now empty ExecutableFiles subkey and the
                 // values just copied to the backup.
-                appi.DeleteSubKeyTree(companyAppName);
-                appi.Close();
+                appInstallKey.DeleteSubKeyTree(companyAppName);
+                appInstallKey.Close();
             }
             else
             {
